@@ -332,9 +332,7 @@ namespace CyreRel
                         comboBoxProject.DataSource = m_dt;
                         // This reuses the adapter's command on the connection opened above.
                         da.SelectCommand.CommandText = "Select 版本字串 From S_版本描述表 Where IID=1";
-                        // If the version table has no matching row, ExecuteScalar returns null,
-                        // this throws, and the project name fields stay blank.
-                        textBoxVer.Text = da.SelectCommand.ExecuteScalar().ToString();
+                        textBoxVer.Text = Convert.ToString(da.SelectCommand.ExecuteScalar());
                         da.SelectCommand.CommandText = "Select * From B_工程项目信息表";
                         using (OleDbDataReader dr = da.SelectCommand.ExecuteReader())
                         {
@@ -381,10 +379,8 @@ namespace CyreRel
                 textBox审核人.Text = dr["审核人"].ToString();
                 textBox编制人.Text = dr["编制人"].ToString();
                 textBox设计人.Text = dr["设计人"].ToString();
-                // A null compile date throws here, so the 负责人 and 建设单位 boxes keep the previous
-                // sub-project's values.
-                DateTime dt = Convert.ToDateTime(dr["编制日期"]);
-                textBox编制时间.Text = dt.ToString("yyyy年MM月dd日");
+                // A null compile date leaves the box blank.
+                textBox编制时间.Text = dr.IsNull("编制日期") ? "" : Convert.ToDateTime(dr["编制日期"]).ToString("yyyy年MM月dd日");
                 textBox负责人.Text = dr["设计负责人"].ToString();
                 textBox单项建设单位.Text = dr["建设单位"].ToString();
             }

@@ -112,6 +112,29 @@ namespace CyreRel.Tests
         }
 
         [Fact]
+        public void MissingVersionLeavesVersionBlankAndShowsProject()
+        {
+            string boxTitle;
+            PropertyControl page = Load(MakeDatabase(Project + SubProjects), out boxTitle);
+            Assert.Null(boxTitle);
+            Assert.Equal("", Text(page, "textBoxVer"));
+            Assert.Equal("城南综合楼", Text(page, "textBoxItem"));
+        }
+
+        [Fact]
+        public void SubProjectWithoutDateShowsItsOwnFields()
+        {
+            string boxTitle;
+            PropertyControl page = Load(MakeDatabase(Project + Version + SubProjects
+                + "UPDATE B_单项工程基本信息表 SET 编制日期 = NULL WHERE 单项工程ID = 3;"), out boxTitle);
+            string switchTitle = CloseBoxes(delegate { ((ComboBox)page.Controls["comboBoxProject"]).SelectedIndex = 1; });
+            Assert.Null(switchTitle);
+            Assert.Equal("", Text(page, "textBox编制时间"));
+            Assert.Equal("钱负责", Text(page, "textBox负责人"));
+            Assert.Equal("乙建设", Text(page, "textBox单项建设单位"));
+        }
+
+        [Fact]
         public void MissingFileShowsErrorBoxAndMakesNoFile()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mdb");
